@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Lets UI events in the Inspector call the static SceneLoader.LoadScene.
+/// </summary>
+public class SceneLoaderCaller : MonoBehaviour
+{
+
+    public SceneLoaderCaller()
+    {
+
+    }
+
+    public void LoadScene(int sceneNumber)
+    {
+        SceneLoader.LoadScene(sceneNumber);
+    }
+}

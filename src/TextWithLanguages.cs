@@ -1,0 +1,49 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Candlelight.UI;
+/// <summary>
+/// Fills a Text or HyperText from LangDB using textCode, and refills it whenever the language
+/// changes.
+/// </summary>
+public class TextWithLanguages : MonoBehaviour
+{
+    public string textCode;
+
+    Text text;
+
+    public TextWithLanguages()
+    {
+
+    }
+
+    private void Awake()
+    {
+        if(GetComponent<Text>() != null)
+        {
+            text = GetComponent<Text>();
+        }
+        // When both components are present, HyperText wins.
+        if(GetComponent<HyperText>() != null)
+        {
+            text = GetComponent<HyperText>();
+        }
+        text.text = LangDB.dictionary[textCode];
+    }
+
+    private void OnEnable()
+    {
+        // Subscribes only while enabled, so a hidden label keeps its old text until Awake runs
+        // again.
+        InGameLanguage.LangChangeEvent += LangChangeListener;
+    }
+
+    private void OnDisable()
+    {
+        InGameLanguage.LangChangeEvent -= LangChangeListener;
+    }
+
+    void LangChangeListener(string newLang)
+    {
+        text.text = LangDB.dictionary[textCode];
+    }
+}
