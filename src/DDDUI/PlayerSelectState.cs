@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
 using DG.Tweening;
+using Player = DDDControl.Player;
 namespace DDDUI
 {
     /// <summary>

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class AttackListener : MonoBehaviour
+{
+    public enum AttackResultType
+    {
+        Hit,
+        Ignored
+    }
+}

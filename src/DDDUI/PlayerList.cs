@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Rewired;
+using DDDControl;
+using Player = DDDControl.Player;
+
+namespace DDDUI
+{
+    /// <summary>
+    /// The lobby's four slots. A controller's Accept joins the first free slot; when every joined player is
+    /// ready the countdown runs.
+    /// </summary>
+    public class PlayerList : MonoBehaviour
+    {
+        public PlayerListComponent[] slots;
+        public LobbyPlayerStatus[] statuses = new LobbyPlayerStatus[4];
+        public Countdown countdown;
+
+        void Update()
+        {
+            foreach (Rewired.Player input in ReInput.players.GetPlayers())
+            {
+                if (!input.GetButtonDown("Accept") || PlayerManager.instance.players.Any(player => player.control == input))
+                    continue;
+                int slot = Array.IndexOf(statuses, LobbyPlayerStatus.Empty);
+                if (slot < 0)
+                    return;
+                var newPlayer = new Player { playerIndex = slot, name = input.name, control = input };
+                PlayerManager.instance.players.Add(newPlayer);
+                statuses[slot] = LobbyPlayerStatus.Selected;
+                slots[slot].SetPlayer(newPlayer);
+            }
+        }
+
+        public void SetReady(Player player)
+        {
+            statuses[player.playerIndex] = LobbyPlayerStatus.Ready;
+            if (!statuses.Contains(LobbyPlayerStatus.Selected))
+                countdown.SetCountdown();
+        }
+
+        public void SetNotReady(Player player)
+        {
+            statuses[player.playerIndex] = LobbyPlayerStatus.Selected;
+            countdown.DisableCountdown();
+        }
+    }
+}

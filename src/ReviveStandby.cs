@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Stands where a downed player waits to be revived.
+/// </summary>
+public class ReviveStandby : MonoBehaviour
+{
+}
