@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using DDDControl;
+using Rewired;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +20,34 @@ public abstract class HostTest : IDisposable
         Host.Reset();
         PlayerPrefs.file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
         Scenes.Register();
+    }
+
+    /// <summary>The PlayerManager as the lobby leaves it: a player a profile, in slot order.</summary>
+    protected static PlayerManager Join(params Profile[] profiles)
+    {
+        PlayerManager manager = null;
+        Host.Build(() => manager = Scenes.Make<PlayerManager>("PlayerManager"));
+        manager.players.AddRange(profiles.Select((profile, i) =>
+            new DDDControl.Player { playerIndex = i, name = "Player" + i, control = ReInput.players.GetPlayers()[i], profile = profile }));
+        return manager;
+    }
+
+    protected static Profile Profile(string name, bool tutorialDone = true, params string[] skills)
+    {
+        var profile = new Profile { name = name, skills = skills.ToList() };
+        if (tutorialDone)
+            profile.achievements["tutorial"] = true;
+        return profile;
+    }
+
+    /// <summary>Two joined players in the game scene, their characters spawned on the first floor.</summary>
+    protected static FloorManager StartGame(params Profile[] profiles)
+    {
+        Join(profiles.Length > 0 ? profiles : new[] { Profile("Ann"), Profile("Bo") });
+        Host.LoadScene(1);
+        Host.Frame();
+        Host.Frame();
+        return FloorManager.instance;
     }
 
     public void Dispose()
