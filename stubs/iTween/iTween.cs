@@ -75,14 +75,14 @@ public class iTween : IAnimation
     }
 
     /// <summary>
-    /// Meant to be called on every frame: turns the rotation a part of the way to the given angles (most of it
-    /// within the given time) and sets it there once it is within half a degree.
+    /// Meant to be called on every frame: turns the rotation a part of the way to the given angles, so that
+    /// it gets there within about the given time, and sets it there once it is within half a degree.
     /// </summary>
     public static void RotateUpdate(GameObject target, Vector3 rotation, float time)
     {
         Transform t = target.transform;
         Vector3 current = t.eulerAngles;
-        float part = 1 - MathF.Exp(-4 * Time.deltaTime / time);
+        float part = 1 - MathF.Exp(-6 * Time.deltaTime / time);
         float Turn(float from, float to)
         {
             float delta = Mathf.DeltaAngle(from, to);
