@@ -8,8 +8,8 @@ using Player = DDDControl.Player;
 namespace DDDUI
 {
     /// <summary>
-    /// The lobby's four slots. A controller's Accept joins the first free slot; when every joined player is
-    /// ready the countdown runs.
+    /// The lobby's four slots. A controller's Accept joins the first free slot; the countdown runs while every
+    /// joined player is ready.
     /// </summary>
     public class PlayerList : MonoBehaviour
     {
@@ -29,6 +29,7 @@ namespace DDDUI
                 var newPlayer = new Player { playerIndex = slot, name = input.name, control = input };
                 PlayerManager.instance.players.Add(newPlayer);
                 statuses[slot] = LobbyPlayerStatus.Selected;
+                countdown.DisableCountdown();
                 slots[slot].SetPlayer(newPlayer);
             }
         }
