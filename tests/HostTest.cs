@@ -19,6 +19,7 @@ public abstract class HostTest : IDisposable
     {
         Host.Reset();
         PlayerPrefs.file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        InGameLanguage.ChangeLanguage("En");
         Scenes.Register();
     }
 

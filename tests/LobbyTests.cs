@@ -57,6 +57,8 @@ public class LobbyTests : HostTest
         Assert.False(countdown.activeSelf || slots[0].ready.gameObject.activeSelf);
         Assert.Equal((LobbyPlayerStatus.Selected, "Ann", true), (List().statuses[0], first.profileName.text, first.gameObject.activeSelf));
         Assert.Null(DDDControl.PlayerManager.instance.players[0].profile);
+        Host.Run(4);
+        Assert.Equal(0, Host.scene);
         Tap(0, "Accept");
         Host.Run(3.8f);
         Assert.Equal(1, Host.scene);

@@ -53,12 +53,13 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>The object and its children; with activeOnly, not the children that are themselves inactive.</summary>
         static IEnumerable<GameObject> Tree(GameObject root, bool activeOnly)
         {
-            if (activeOnly && !root.activeSelf) yield break;
             yield return root;
             foreach (Transform child in root.transform.children.ToList())
-                foreach (GameObject g in Tree(child.gameObject, activeOnly)) yield return g;
+                if (!activeOnly || child.gameObject.activeSelf)
+                    foreach (GameObject g in Tree(child.gameObject, activeOnly)) yield return g;
         }
 
         /// <summary>Awake once, then OnEnable, for a behaviour of an active object.</summary>
