@@ -1,0 +1,78 @@
+// The start: it does what Unity's player, and two players at their controllers, would do around the game's
+// scripts (the scenes are in Scenes.cs), and prints what the screens show at each step.
+using System;
+using System.Linq;
+using DDDUI;
+using Rewired;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+static class Program
+{
+    static void Tap(int player, string action, bool negative = false)
+    {
+        Rewired.Player input = ReInput.players.GetPlayers()[player];
+        input.Press(action, negative);
+        Host.Frame();
+        input.Release(action, negative);
+        Host.Frame();
+    }
+
+    /// <summary>Every shown text that says something.</summary>
+    static void Show(string step)
+    {
+        Console.WriteLine("== " + step);
+        foreach (Text text in Object.FindObjectsOfType<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+            Console.WriteLine("   " + text.transform.parent?.name + "/" + text.name + ": " + text.text.Replace("\n", " "));
+    }
+
+    static void ShowGame(string step)
+    {
+        Show(step + ": floor " + FloorManager.instance.FloorNum + " " + FloorManager.instance.currentFloorName + ", "
+            + Object.FindObjectsOfType<RoomComponent>().Length + " rooms, music " + Object.FindObjectOfType<AudioSource>().clip?.name);
+        foreach (PlayerHUD hud in Object.FindObjectsOfType<PlayerHUD>())
+            Console.WriteLine("   " + hud.name + ": HP " + hud.hpBar.localScale.x * 100 + "%, stamina " + hud.staminaBar.localScale.x * 100 + "%");
+        foreach (PlayerControl player in Object.FindObjectsOfType<PlayerControl>())
+            Console.WriteLine("   " + (player.playerIndex + 1) + "P at " + player.transform.position);
+    }
+
+    /// <summary>Exits with 1 where the engine logged an error.</summary>
+    static int Main()
+    {
+        if (!PlayerPrefs.HasKey("Profiles"))
+        {
+            PlayerPrefs.SetString("Profiles", "Ann\ttutorial\tarchery\nBo\ttutorial");
+            PlayerPrefs.Save();
+        }
+        Scenes.Register();
+        Host.LoadScene(0);
+        Host.Frame();
+        Show("Lobby");
+        Tap(0, "Accept");
+        Tap(1, "Accept");
+        Show("Both joined");
+        Tap(0, "Accept");
+        Tap(1, "Accept");
+        Show("Player 2 tried profile 0, which player 1 has");
+        Tap(1, "Horizontal");
+        Tap(1, "Accept");
+        Show("Both ready");
+        Text countdown = Object.FindObjectOfType<Countdown>().GetComponent<Text>();
+        for (string shown = ""; Host.scene == 0; Host.Frame())
+            if (countdown.text != shown)
+                Console.WriteLine("   Countdown: " + (shown = countdown.text));
+        Host.Run(2);
+        ShowGame("Game");
+        FloorManager.instance.ToNextFloor();
+        Host.Run(2);
+        ShowGame("Down the stairs");
+        PlayerStatus.instance.SetStatus(0, PlayerStatus.CharacterStatus.Dead);
+        PlayerStatus.instance.SetStatus(1, PlayerStatus.CharacterStatus.Dead);
+        Host.Run(6);
+        GameResult result = Object.FindObjectOfType<GameResult>();
+        Show("Game over, cleared " + string.Join(", ", result.stageIcons.Select(i => i.sprite?.name).TakeWhile(n => n != null))
+            + (result.GetComponentsInChildren<Image>().Any(i => i.name == "Cross(Clone)") ? ", then a cross" : ""));
+        return Host.errors.Count == 0 ? 0 : 1;
+    }
+}
