@@ -70,9 +70,8 @@ static class Program
         PlayerStatus.instance.SetStatus(0, PlayerStatus.CharacterStatus.Dead);
         PlayerStatus.instance.SetStatus(1, PlayerStatus.CharacterStatus.Dead);
         Host.Run(6);
-        GameResult result = Object.FindObjectOfType<GameResult>();
-        Show("Game over, cleared " + string.Join(", ", result.stageIcons.Select(i => i.sprite?.name).TakeWhile(n => n != null))
-            + (result.GetComponentsInChildren<Image>().Any(i => i.name == "Cross(Clone)") ? ", then a cross" : ""));
+        Image[] icons = Object.FindObjectOfType<GameResult>().stageIcons;
+        Show("Game over, stage icons: " + string.Join(", ", icons.Select(i => i.sprite != null ? i.sprite.name : i.transform.childCount > 0 ? "cross" : "-")));
         return Host.errors.Count == 0 ? 0 : 1;
     }
 }
