@@ -84,22 +84,30 @@ namespace UnityEngine
             Call(b, "OnDisable");
         }
 
+        /// <summary>OnDisable, and its coroutines stop: what leaving the active world does to a behaviour.</summary>
+        static void Halt(MonoBehaviour b)
+        {
+            Sleep(b);
+            foreach (Coroutine c in coroutines.Where(c => c.owner == (object)b).ToList()) Stop(c);
+        }
+
+        static void HaltTree(GameObject go)
+        {
+            foreach (GameObject g in Tree(go, true))
+                foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList()) Halt(b);
+        }
+
         internal static void ActiveChanged(GameObject go, bool wasActive)
         {
             if (building > 0 || wasActive == go.activeInHierarchy) return;
-            if (!wasActive)
+            if (wasActive)
             {
-                foreach (GameObject g in Tree(go, true))
-                    foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
-                        if (g.activeInHierarchy) Wake(b);
+                HaltTree(go);
                 return;
             }
             foreach (GameObject g in Tree(go, true))
                 foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
-                {
-                    Sleep(b);
-                    foreach (Coroutine c in coroutines.Where(c => c.owner == (object)b).ToList()) Stop(c);
-                }
+                    if (g.activeInHierarchy) Wake(b);
         }
 
         internal static void MarkAsset(GameObject go)
@@ -116,7 +124,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                if (go.activeInHierarchy) ActiveChanged(go, true);
+                if (go.activeInHierarchy) HaltTree(go);
                 go.transform._parent?.children.Remove(go.transform);
                 foreach (GameObject g in Tree(go, false))
                 {
@@ -127,11 +135,7 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                if (c is MonoBehaviour b)
-                {
-                    Sleep(b);
-                    foreach (Coroutine r in coroutines.Where(r => r.owner == (object)b).ToList()) Stop(r);
-                }
+                if (c is MonoBehaviour b) Halt(b);
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }
