@@ -60,8 +60,6 @@ namespace UnityEngine
             return Axis(y, 1) * Axis(x, 0) * Axis(z, 2);
         }
 
-        public static Quaternion Euler(Vector3 angles) => Euler(angles.x, angles.y, angles.z);
-
         public Vector3 eulerAngles
         {
             get
@@ -110,12 +108,10 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = MathF.PI;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float Max(float a, float b) => Math.Max(a, b);
-        public static float Min(float a, float b) => Math.Min(a, b);
         public static float Abs(float f) => Math.Abs(f);
         public static float Clamp(float v, float min, float max) => Math.Clamp(v, min, max);
         public static float Clamp01(float v) => Math.Clamp(v, 0f, 1f);
