@@ -3,22 +3,12 @@
 using System;
 using System.Linq;
 using DDDUI;
-using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 static class Program
 {
-    static void Tap(int player, string action, bool negative = false)
-    {
-        Rewired.Player input = ReInput.players.GetPlayers()[player];
-        input.Press(action, negative);
-        Host.Frame();
-        input.Release(action, negative);
-        Host.Frame();
-    }
-
     /// <summary>Every shown text that says something.</summary>
     static void Show(string step)
     {
@@ -49,14 +39,14 @@ static class Program
         Host.LoadScene(0);
         Host.Frame();
         Show("Lobby");
-        Tap(0, "Accept");
-        Tap(1, "Accept");
+        Scenes.Tap(0, "Accept");
+        Scenes.Tap(1, "Accept");
         Show("Both joined");
-        Tap(0, "Accept");
-        Tap(1, "Accept");
+        Scenes.Tap(0, "Accept");
+        Scenes.Tap(1, "Accept");
         Show("Player 2 tried profile 0, which player 1 has");
-        Tap(1, "Horizontal");
-        Tap(1, "Accept");
+        Scenes.Tap(1, "Horizontal");
+        Scenes.Tap(1, "Accept");
         Show("Both ready");
         Text countdown = Object.FindObjectOfType<Countdown>().GetComponent<Text>();
         for (string shown = ""; Host.scene == 0; Host.Frame())

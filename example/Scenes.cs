@@ -22,6 +22,16 @@ public static class Scenes
         Host.AddScene(2, () => Make<Canvas>("Ending"));
     }
 
+    /// <summary>A player presses a button for a frame and lets it go for the next.</summary>
+    public static void Tap(int player, string action, bool negative = false)
+    {
+        Rewired.Player input = Rewired.ReInput.players.GetPlayers()[player];
+        input.Press(action, negative);
+        Host.Frame();
+        input.Release(action, negative);
+        Host.Frame();
+    }
+
     public static GameObject Make(string name, Transform parent, params Type[] components)
     {
         var go = new GameObject(name, components);

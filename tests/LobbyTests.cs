@@ -8,16 +8,7 @@ using Xunit;
 
 public class LobbyTests : HostTest
 {
-    static Rewired.Player Input(int i) => ReInput.players.GetPlayers()[i];
     static PlayerList List() => Object.FindObjectOfType<PlayerList>();
-
-    static void Tap(int player, string action, bool negative = false)
-    {
-        Input(player).Press(action, negative);
-        Host.Frame();
-        Input(player).Release(action, negative);
-        Host.Frame();
-    }
 
     static void Lobby(string save)
     {
@@ -34,32 +25,32 @@ public class LobbyTests : HostTest
         Assert.Equal(("Cy", false, "archery"), (ProfileManager.profiles[2].name, ProfileManager.profiles[2].achievements.ContainsKey("tutorial"), ProfileManager.profiles[0].skills.Single()));
         PlayerListComponent[] slots = List().slots;
         GameObject countdown = List().countdown.gameObject;
-        Tap(0, "Accept");
+        Scenes.Tap(0, "Accept");
         ProfileSelect first = slots[0].profileSelect;
         Assert.Equal(("Ann", "1P", false, true, false), (first.profileName.text, first.playerIndex.text, first.leftArrow.activeSelf, first.rightArrow.activeSelf, slots[0].joinPanel.activeSelf));
-        Tap(0, "Accept");
+        Scenes.Tap(0, "Accept");
         Assert.Equal(("Ann", "1P"), (slots[0].ready.profileName.text, slots[0].ready.inputType.text));
         Assert.True(countdown.activeSelf);
 
-        Tap(1, "Accept");
+        Scenes.Tap(1, "Accept");
         Assert.False(countdown.activeSelf);
         ProfileSelect second = slots[1].profileSelect;
-        Tap(1, "Accept");
+        Scenes.Tap(1, "Accept");
         Assert.Equal((second.usedProfileColor, "2P"), (second.profileName.color, second.playerIndex.text));
         Assert.NotEqual(Vector3.zero, second.transform.position);
         Assert.Null(DDDControl.PlayerManager.instance.players[1].profile);
-        Tap(1, "Horizontal");
+        Scenes.Tap(1, "Horizontal");
         Assert.Equal(("Bo", second.availableProfileColor, true), (second.profileName.text, second.profileName.color, second.leftArrow.activeSelf));
-        Tap(1, "Accept");
+        Scenes.Tap(1, "Accept");
         Assert.Equal("3", countdown.GetComponent<UnityEngine.UI.Text>().text);
 
-        Tap(0, "Smash");
+        Scenes.Tap(0, "Smash");
         Assert.False(countdown.activeSelf || slots[0].ready.gameObject.activeSelf);
         Assert.Equal((LobbyPlayerStatus.Selected, "Ann", true), (List().statuses[0], first.profileName.text, first.gameObject.activeSelf));
         Assert.Null(DDDControl.PlayerManager.instance.players[0].profile);
         Host.Run(4);
         Assert.Equal(0, Host.scene);
-        Tap(0, "Accept");
+        Scenes.Tap(0, "Accept");
         Host.Run(3.8f);
         Assert.Equal(1, Host.scene);
         Assert.Equal(new[] { "Ann", "Bo" }, DDDControl.PlayerManager.instance.players.Select(p => p.profile.name));
@@ -70,16 +61,16 @@ public class LobbyTests : HostTest
     {
         Lobby("");
         PlayerListComponent slot = List().slots[0];
-        Tap(0, "Accept");
-        Tap(0, "Accept");
+        Scenes.Tap(0, "Accept");
+        Scenes.Tap(0, "Accept");
         Assert.Equal(("Empty", true), (slot.profileSelect.profileName.text, slot.profileSelect.gameObject.activeSelf));
         Assert.NotEqual(Vector3.zero, slot.profileSelect.transform.position);
-        Tap(0, "Use");
+        Scenes.Tap(0, "Use");
         Assert.Equal("ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789", string.Concat(slot.newProfilePanel.GetComponentsInChildren<VisualKey>().Select(k => k.letter.text)));
         Assert.False(slot.profileSelect.gameObject.activeSelf);
 
-        Tap(1, "Accept");
-        Tap(1, "Cancel");
+        Scenes.Tap(1, "Accept");
+        Scenes.Tap(1, "Cancel");
         Assert.Equal((LobbyPlayerStatus.Empty, true, 1), (List().statuses[1], List().slots[1].joinPanel.activeSelf, DDDControl.PlayerManager.instance.players.Count));
     }
 
@@ -91,10 +82,10 @@ public class LobbyTests : HostTest
         (automatic.automatic, automatic.keyboard, automatic.playstation) = (true, List().slots[0].profileSelect.text.keyboard, List().slots[0].profileSelect.text.playstation);
         Host.Frame();
         var styles = new List<string> { automatic.GetComponent<HyperText>().Styles.name };
-        ReInput.controllers.Connect("PlayStation 4 Controller", Input(1));
-        ReInput.controllers.Connect("Xbox One Controller", Input(2));
+        ReInput.controllers.Connect("PlayStation 4 Controller", ReInput.players.GetPlayers()[1]);
+        ReInput.controllers.Connect("Xbox One Controller", ReInput.players.GetPlayers()[2]);
         for (int i = 0; i < 3; i++)
-            Tap(i, "Accept");
+            Scenes.Tap(i, "Accept");
         styles.Add(automatic.GetComponent<HyperText>().Styles.name);
         styles.AddRange(List().slots.Take(3).Select(s => s.profileSelect.text.GetComponent<HyperText>().Styles.name));
         Assert.Equal(new[] { "Keyboard", "PlayStation", "Keyboard", "PlayStation", "Xbox" }, styles);
