@@ -15,7 +15,6 @@ namespace Rewired
 
     public class Player
     {
-        public int id;
         public string name;
         public readonly ControllerHelper controllers = new ControllerHelper();
         readonly HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>();
@@ -83,8 +82,8 @@ namespace Rewired
         internal static void Reset()
         {
             players.all.Clear();
-            for (int i = 0; i < 4; i++) players.all.Add(new Player { id = i, name = "Player" + i });
-            players.all.Add(new Player { id = 9999999, name = "System" });
+            for (int i = 0; i < 4; i++) players.all.Add(new Player { name = "Player" + i });
+            players.all.Add(new Player { name = "System" });
             controllers.joysticks.Clear();
         }
 
