@@ -158,13 +158,15 @@ public static class Scenes
         select.availableProfileColor = Color.white;
         select.usedProfileColor = new Color(0.4f, 0.4f, 0.4f);
         Hidden(select);
-        VisualKeyboard keyboard = Make<VisualKeyboard>("NewProfile", slot.transform);
+        Transform newProfile = Make<Transform>("NewProfile", slot.transform);
+        VisualKeyboard keyboard = Make<VisualKeyboard>("Keyboard", newProfile);
+        keyboard.profileName = Label("ProfileName", newProfile);
         foreach (char key in keyboard.keys)
         {
             VisualKey visualKey = Make<VisualKey>("Key", keyboard.transform);
             visualKey.letter = Label("Letter", visualKey.transform);
         }
-        slot.newProfilePanel = Hidden(keyboard);
+        slot.newProfilePanel = Hidden(newProfile);
         Ready ready = slot.ready = Make<Ready>("Ready", slot.transform);
         ready.profileName = Label("ProfileName", ready.transform);
         ready.inputType = Label("InputType", ready.transform);

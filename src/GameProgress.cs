@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The stages cleared in this run, and the state that a Continue goes back to.
+/// The stages cleared in this run, and the golds and statuses that a Continue goes back to.
 /// </summary>
 public class GameProgress : MonoBehaviour
 {
@@ -19,7 +19,6 @@ public class GameProgress : MonoBehaviour
 
     public List<Stages> clearedStages = new List<Stages>();
 
-    List<Stages> savedStages = new List<Stages>();
     int[] savedGolds;
     PlayerStatus.CharacterStatus[] savedStatus;
 
@@ -30,14 +29,12 @@ public class GameProgress : MonoBehaviour
 
     public void SaveState()
     {
-        savedStages = new List<Stages>(clearedStages);
         savedGolds = (int[])PlayerStatus.instance.playerGolds.Clone();
         savedStatus = (PlayerStatus.CharacterStatus[])PlayerStatus.instance.status.Clone();
     }
 
     public void LoadState()
     {
-        clearedStages = new List<Stages>(savedStages);
         savedGolds.CopyTo(PlayerStatus.instance.playerGolds, 0);
         savedStatus.CopyTo(PlayerStatus.instance.status, 0);
     }

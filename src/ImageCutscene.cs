@@ -34,12 +34,14 @@ public class ImageCutscene : MonoBehaviour
     {
         dialogueToShow = DialogueDB.list.Where(d => d.key == dialogueKey);
         // A SceneLoader in the scene means this is not the first scene, so every event fires at
-        // once, as if the cutscene were skipped.
+        // once, and the cutscene is over and hidden, as if it were skipped.
         if (playOnlyInFirstScene && FindObjectOfType<SceneLoader>() != null)
         {
             AfterCutscene.Invoke();
             AfterCutsceneEnd.Invoke();
             AfterSkip.Invoke();
+            cutsceneEnd = true;
+            gameObject.SetActive(false);
         }
         else
             StartCoroutine(ShowImageCutscene());
@@ -103,6 +105,8 @@ public class ImageCutscene : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.5f);
+        // Once the end fade has started, a Smash no longer skips.
+        cutsceneEnd = true;
         StartCoroutine(FadeCutscene());
     }
 

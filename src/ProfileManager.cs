@@ -30,6 +30,17 @@ public static class ProfileManager
             }).ToList();
     }
 
+    /// <summary>
+    /// Writes the profiles to the save, in the lines that Load reads.
+    /// </summary>
+    public static void Save()
+    {
+        PlayerPrefs.SetString("Profiles", string.Join("\n", profiles.Select(profile => string.Join("\t", profile.name,
+            string.Join(",", profile.achievements.Where(achievement => achievement.Value).Select(achievement => achievement.Key)),
+            string.Join(",", profile.skills)))));
+        PlayerPrefs.Save();
+    }
+
     static string[] Field(string[] fields, int index)
     {
         return index < fields.Length ? fields[index].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];

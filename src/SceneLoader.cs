@@ -107,8 +107,8 @@ public class SceneLoader : MonoBehaviour
         loadingScene = true;
         img.color = Color.clear;
         complete = false;
-        // The ending fades to white over 1 second after a 2 second pause, and puts the usual fade
-        // time back when it is done.
+        // The ending fades to white over 1 second after a 2 second pause, and fades back in over 1
+        // second too.
         float originalFadeTime = fadeTime;
         fadeTime = 1f;
         yield return new WaitForSeconds(2f);
@@ -118,7 +118,11 @@ public class SceneLoader : MonoBehaviour
         yield return StartCoroutine(WaitForLoad());
         // The player manager is destroyed after the ending scene has loaded.
         Destroy(DDDControl.PlayerManager.instance.gameObject);
-        yield return StartCoroutine(LoadSceneFinish());
+        // LoadSceneFinish deactivates the loader at its end, which stops this coroutine, so the usual
+        // fade time comes back as soon as its fade back in has started, a frame later.
+        StartCoroutine(LoadSceneFinish());
+        yield return null;
+        yield return null;
         fadeTime = originalFadeTime;
     }
 

@@ -32,9 +32,9 @@ public class TextWithLanguages : MonoBehaviour
 
     private void OnEnable()
     {
-        // Subscribes only while enabled, so a hidden label keeps its old text until Awake runs
-        // again.
+        // Subscribes only while enabled, so a label shown again takes the current language here.
         InGameLanguage.LangChangeEvent += LangChangeListener;
+        LangChangeListener(null);
     }
 
     private void OnDisable()

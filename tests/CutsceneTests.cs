@@ -88,7 +88,9 @@ public class CutsceneTests : HostTest
             shown.Add(cutscene.dialogueImage.sprite.name + ": " + cutscene.dialogueText.text);
         }
         Assert.Equal(new[] { "knight: The dungeon has woken again.", "knight: Its floors change each time we go down.", "witch: Then we go down together." }, shown);
-        Host.Run(6);
+        Host.Run(5);
+        Scenes.Tap(0, "Smash");
+        Host.Run(1);
         Assert.Equal(new[] { "after", "end" }, fired);
         Assert.False(cutscene.gameObject.activeSelf);
 
@@ -98,6 +100,13 @@ public class CutsceneTests : HostTest
         Press("Smash");
         Host.Run(1.6f);
         Assert.Equal(new[] { "after", "skip", "end" }, fired);
+
+        fired.Clear();
+        _ = SceneLoader.instance;
+        (cutscene = Build()).playOnlyInFirstScene = true;
+        Scenes.Tap(0, "Smash");
+        Assert.Equal(new[] { "after", "end", "skip" }, fired);
+        Assert.False(cutscene.gameObject.activeSelf);
     }
 
     [Fact]
@@ -125,6 +134,8 @@ public class CutsceneTests : HostTest
         hidden.enabled = false;
         InGameLanguage.ChangeLanguage("Ko_KR");
         Assert.Equal(("{0} 던지기", "Throw {0}"), (shown.GetComponent<Text>().text, hidden.GetComponent<Text>().text));
+        hidden.enabled = true;
+        Assert.Equal("{0} 던지기", hidden.GetComponent<Text>().text);
         PlayerPrefs.file = file;
         Assert.Equal("Ko_KR", PlayerPrefs.GetString("Language"));
         InGameLanguage.SteamChangeLangauge("english");

@@ -92,14 +92,17 @@ public class GameOverTests : HostTest
         floors.ToNextFloor();
         Host.Run(1.6f);
         PlayerStatus.instance.playerGolds[0] = 99;
-        AllDown().continueButton.onClick.Invoke();
+        AllDown(Status.Standby).continueButton.onClick.Invoke();
         Assert.Equal(10, PlayerStatus.instance.playerGolds[0]);
         Assert.Equal(new[] { Status.Active, Status.Active }, PlayerStatus.instance.status.Take(2));
-        Assert.False(Result().gameObject.activeSelf);
-        Assert.Equal(Color.clear, Over().background.color);
+        Assert.Equal(GameProgress.Stages.dungeon, PlayerStatus.instance.progress.clearedStages.Single());
+        Assert.False(Result().gameObject.activeSelf || Over().background.enabled);
         Host.Run(1.6f);
         Assert.Equal(2, floors.FloorNum);
         Assert.Equal(2, Object.FindObjectsOfType<PlayerControl>().Length);
+        PlayerStatus.instance.SetStatus(0, Status.Standby);
+        PlayerStatus.instance.SetStatus(0, Status.Active);
+        Assert.Equal((true, Color.white), (AllDown(Status.Standby).gameObject.activeSelf, Over().background.color));
     }
 
     [Fact]
@@ -148,7 +151,9 @@ public class GameOverTests : HostTest
         Assert.True(players == null && fade.color == Color.clear);
 
         Scenes.Make<SceneLoaderCaller>("Caller").LoadScene(0);
-        Host.Run(1.6f);
+        Host.Run(1.2f);
+        Assert.Equal(2, Host.scene);
+        Host.Run(0.4f);
         Assert.Equal(0, Host.scene);
     }
 }

@@ -93,16 +93,13 @@ public class HudTests : HostTest
         Text name = ring.GetComponentInChildren<Text>(true);
         ItemRingComponent[] slots = ring.GetComponentsInChildren<ItemRingComponent>(true);
         var items = new ItemSlot<Weapon>();
-        ring.RotateItemRing(items);
-        ring.RefreshItemRing(items);
-        Assert.Equal("", name.text);
         foreach (Item item in new Item[] { new Weapon { name = "sword" }, new Potion { name = "tonic" }, new Throwable { name = "bomb" } })
             items.Add(item);
         ring.RefreshItemRing(items);
         Assert.Equal("Equip sword", name.text);
         Assert.Equal(new[] { true, true, true, false }, slots.Select(s => s.gameObject.activeSelf));
         Assert.Equal(new[] { 0f, 240f, 120f }, slots.Take(3).Select(s => Mathf.RoundToInt(s.transform.localRotation.eulerAngles.z) % 360 * 1f));
-        Assert.Equal("blank", slots[0].GetComponentInChildren<Image>().sprite.name);
+        Assert.Equal("blank", slots[0].GetComponentInChildren<Image>(true).sprite.name);
         string[] kinds = new Item[] { new Potion(), new Throwable(), new Accessory() }.Select(item =>
         {
             var single = new ItemSlot<Weapon>();
@@ -122,6 +119,8 @@ public class HudTests : HostTest
         Assert.True(ring.gameObject.activeSelf);
         Host.Run(0.1f);
         Assert.False(ring.gameObject.activeSelf);
+        ring.RefreshItemRing(new ItemSlot<Weapon>());
+        Assert.Equal("", name.text);
     }
 
     [Fact]

@@ -51,13 +51,18 @@ public class LobbyTests : HostTest
         Host.Run(4);
         Assert.Equal(0, Host.scene);
         Scenes.Tap(0, "Accept");
-        Host.Run(3.8f);
+        Scenes.Tap(2, "Accept");
+        Scenes.Tap(2, "Cancel");
+        Host.Run(2.2f);
+        Scenes.Tap(0, "Smash");
+        Scenes.Tap(3, "Accept");
+        Host.Run(1.6f);
         Assert.Equal(1, Host.scene);
         Assert.Equal(new[] { "Ann", "Bo" }, DDDControl.PlayerManager.instance.players.Select(p => p.profile.name));
     }
 
     [Fact]
-    public void WithoutProfilesAcceptOnlyShakesUseOpensTheKeyboardAndCancelLeaves()
+    public void WithoutProfilesAcceptOnlyShakesAndCancelLeaves()
     {
         Lobby("");
         PlayerListComponent slot = List().slots[0];
@@ -65,13 +70,44 @@ public class LobbyTests : HostTest
         Scenes.Tap(0, "Accept");
         Assert.Equal(("Empty", true), (slot.profileSelect.profileName.text, slot.profileSelect.gameObject.activeSelf));
         Assert.NotEqual(Vector3.zero, slot.profileSelect.transform.position);
-        Scenes.Tap(0, "Use");
-        Assert.Equal("ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789", string.Concat(slot.newProfilePanel.GetComponentsInChildren<VisualKey>().Select(k => k.letter.text)));
-        Assert.False(slot.profileSelect.gameObject.activeSelf);
-
         Scenes.Tap(1, "Accept");
         Scenes.Tap(1, "Cancel");
         Assert.Equal((LobbyPlayerStatus.Empty, true, 1), (List().statuses[1], List().slots[1].joinPanel.activeSelf, DDDControl.PlayerManager.instance.players.Count));
+        Scenes.Tap(0, "Cancel");
+        Assert.False(List().countdown.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void UseOpensTheKeyboardWhereANewProfileIsTypedErasedAndSaved()
+    {
+        Lobby("Ann\ttutorial\tarchery");
+        PlayerListComponent slot = List().slots[0];
+        VisualKeyboard keyboard = slot.newProfilePanel.GetComponentInChildren<VisualKeyboard>(true);
+        Scenes.Tap(0, "Accept");
+        Scenes.Tap(0, "Use");
+        Assert.Equal("ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789", string.Concat(keyboard.GetComponentsInChildren<VisualKey>().Select(k => k.letter.text)));
+        Assert.False(slot.profileSelect.gameObject.activeSelf);
+        Scenes.Tap(0, "Use");
+        Assert.NotEqual(Vector3.zero, slot.newProfilePanel.transform.position);
+        void Type(string letters)
+        {
+            int at = 0;
+            foreach (char letter in letters)
+            {
+                for (int to = keyboard.keys.IndexOf(letter); to >= 0 && at != to; at += at < to ? 1 : -1)
+                    Scenes.Tap(0, "Horizontal", at > to);
+                Scenes.Tap(0, letter == '\b' ? "Cancel" : "Accept");
+            }
+        }
+        Type("ZEF\bD");
+        Assert.Equal(("ZED", "D"), (keyboard.profileName.text, keyboard.GetComponentsInChildren<VisualKey>().Single(k => k.letter.color == keyboard.focusedKeyColor).letter.text));
+        Scenes.Tap(0, "Use");
+        Assert.Equal(("Ann\ttutorial\tarchery\nZED\t\t", "ZED", true), (PlayerPrefs.GetString("Profiles"), slot.profileSelect.profileName.text, slot.profileSelect.gameObject.activeSelf));
+        Scenes.Tap(0, "Use");
+        Type("ZED");
+        Scenes.Tap(0, "Use");
+        Type("\b\b\b\b");
+        Assert.Equal((2, true), (ProfileManager.profiles.Count, slot.profileSelect.gameObject.activeSelf));
     }
 
     [Fact]

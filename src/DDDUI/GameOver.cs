@@ -132,6 +132,8 @@ namespace DDDUI
                 yield return StartCoroutine(CheckRevive());
             } while (count-- > 0);
 
+            // The count has run out: a revive from now on no longer counts.
+            gameOverActivated = false;
             youDied.gameObject.SetActive(false);
             countdown.gameObject.SetActive(false);
 

@@ -103,7 +103,7 @@ namespace DDDUI
             Debug.Log(PlayerStatus.instance.playerGolds[0]);
             PlayerStatus.instance.progress.LoadState();
             FloorManager._instance.ReloadFloor();
-            GetComponentInParent<GameOver>().background.color = Color.clear;
+            GetComponentInParent<GameOver>().background.enabled = false;
             gameObject.SetActive(false);
         }
 

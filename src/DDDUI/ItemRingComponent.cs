@@ -11,7 +11,7 @@ namespace DDDUI
         public void SetItemImage(Item item)
         {
             if (child == null)
-                child = GetComponentInChildren<Image>();
+                child = GetComponentInChildren<Image>(true);
             // ItemRingComponent needs SetItemImage called before its first Update, because child
             // is only assigned there.
             child.sprite = PlayerHUD.GetImage(item);

@@ -19,6 +19,9 @@ namespace DDDUI
 
         void Update()
         {
+            // Once the countdown has reached 0 and the game is loading, nobody joins.
+            if (countdown.loadingStage)
+                return;
             foreach (Rewired.Player input in ReInput.players.GetPlayers())
             {
                 if (!input.GetButtonDown("Accept") || PlayerManager.instance.players.Any(player => player.control == input))
@@ -41,10 +44,25 @@ namespace DDDUI
                 countdown.SetCountdown();
         }
 
+        /// <summary>
+        /// Refused once the game is loading, so Ready's Smash stops before the profile is taken off.
+        /// </summary>
         public void SetNotReady(Player player)
         {
+            if (countdown.loadingStage)
+                throw new InvalidOperationException("The game is loading");
             statuses[player.playerIndex] = LobbyPlayerStatus.Selected;
             countdown.DisableCountdown();
+        }
+
+        /// <summary>
+        /// The slot is free again; the players left, if any, may all be ready.
+        /// </summary>
+        public void SetEmpty(Player player)
+        {
+            statuses[player.playerIndex] = LobbyPlayerStatus.Empty;
+            if (statuses.Contains(LobbyPlayerStatus.Ready) && !statuses.Contains(LobbyPlayerStatus.Selected))
+                countdown.SetCountdown();
         }
     }
 }

@@ -26,6 +26,7 @@ namespace DDDUI
         public void SetNewProfile()
         {
             newProfilePanel.SetActive(true);
+            newProfilePanel.GetComponentInChildren<VisualKeyboard>().SetPlayer(player, this);
         }
 
         /// <summary>
@@ -35,7 +36,7 @@ namespace DDDUI
         {
             profileSelect.gameObject.SetActive(false);
             PlayerManager.instance.players.Remove(player);
-            GetComponentInParent<PlayerList>().statuses[player.playerIndex] = LobbyPlayerStatus.Empty;
+            GetComponentInParent<PlayerList>().SetEmpty(player);
             joinPanel.SetActive(true);
         }
 
