@@ -40,8 +40,7 @@ namespace DDDUI
         public void SetReady(Player player)
         {
             statuses[player.playerIndex] = LobbyPlayerStatus.Ready;
-            if (!statuses.Contains(LobbyPlayerStatus.Selected))
-                countdown.SetCountdown();
+            StartCountdownIfAllReady();
         }
 
         /// <summary>
@@ -61,6 +60,14 @@ namespace DDDUI
         public void SetEmpty(Player player)
         {
             statuses[player.playerIndex] = LobbyPlayerStatus.Empty;
+            StartCountdownIfAllReady();
+        }
+
+        /// <summary>
+        /// The countdown starts when there are joined players and every one of them is ready.
+        /// </summary>
+        void StartCountdownIfAllReady()
+        {
             if (statuses.Contains(LobbyPlayerStatus.Ready) && !statuses.Contains(LobbyPlayerStatus.Selected))
                 countdown.SetCountdown();
         }
