@@ -103,6 +103,8 @@ public class GameOverTests : HostTest
         PlayerStatus.instance.SetStatus(0, Status.Standby);
         PlayerStatus.instance.SetStatus(0, Status.Active);
         Assert.Equal((true, Color.white), (AllDown(Status.Standby).gameObject.activeSelf, Over().background.color));
+        Host.Run(2);
+        Assert.Single(Object.FindObjectsOfType<Image>(), i => i.name == "Cross(Clone)");
     }
 
     [Fact]

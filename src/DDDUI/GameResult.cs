@@ -24,6 +24,8 @@ namespace DDDUI
 
         GameProgress progress;
 
+        GameObject crossInstance;
+
         void OnEnable()
         {
             // Pending revive placeholders are removed once the results are shown.
@@ -69,7 +71,7 @@ namespace DDDUI
                 // the second check is always true inside the loop.
                 if (i == progress.clearedStages.Count && i != stageIcons.Length)
                 {
-                    GameObject crossInstance = Instantiate(cross);
+                    crossInstance = Instantiate(cross);
                     crossInstance.transform.SetParent(stageIcons[i].transform, false);
                     crossInstance.transform.localPosition = Vector3.zero;
                     iTween.ScaleFrom(crossInstance, iTween.Hash("scale", Vector3.one * 1.5f, "time", 0.6f, "easetype", iTween.EaseType.easeOutElastic));
@@ -104,6 +106,7 @@ namespace DDDUI
             PlayerStatus.instance.progress.LoadState();
             FloorManager._instance.ReloadFloor();
             GetComponentInParent<GameOver>().background.enabled = false;
+            Destroy(crossInstance);
             gameObject.SetActive(false);
         }
 
