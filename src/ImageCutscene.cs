@@ -81,9 +81,13 @@ public class ImageCutscene : MonoBehaviour
             if (!first)
             {
                 // The portrait fades out only when the speaker changes, so lines from the same
-                // speaker keep it showing.
+                // speaker keep it showing; a faded portrait is forgotten, so that its speaker's next
+                // line fades it back in.
                 if (d.speaker != currentDialogueImage)
+                {
                     dialogueImage.DOColor(Color.black, 0.5f);
+                    currentDialogueImage = null;
+                }
 
                 dialogueText.DOColor(Color.black, 0.5f);
                 yield return new WaitForSeconds(0.5f);

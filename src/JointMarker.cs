@@ -174,11 +174,13 @@ public class JointMarker : EdgePoint {
     }
 
     /// <summary>
-    /// Own collider and renderer are always re-enabled. The child colliders, the slide back to z 0
-    /// and the sound apply only to locked doors.
+    /// Stops a running slide. Own collider and renderer are always re-enabled. The child colliders,
+    /// the slide back to z 0 and the sound apply only to locked doors.
     /// </summary>
     public void Emerge()
     {
+        // A Hide still sliding would hide the door again when it completes.
+        transform.DOKill();
         if (col != null)
         {
             col.enabled = true;

@@ -107,6 +107,11 @@ public class CutsceneTests : HostTest
         Scenes.Tap(0, "Smash");
         Assert.Equal(new[] { "after", "end", "skip" }, fired);
         Assert.False(cutscene.gameObject.activeSelf);
+
+        DialogueDB.list.AddRange(new[] { "knight", "", "knight" }.Select(s => new Dialogue { key = "t", speaker = s }));
+        (cutscene = Build()).dialogueKey = "t";
+        Host.Run(10.8f);
+        Assert.Equal(Color.white, cutscene.dialogueImage.color);
     }
 
     [Fact]

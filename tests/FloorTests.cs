@@ -148,6 +148,11 @@ public class FloorTests : HostTest
         Assert.All(locked.GetComponentsInChildren<Collider2D>(), c => Assert.True(c.enabled));
         Host.Run(1.05f);
         Assert.Equal(0f, locked.transform.position.z);
+        locked.Hide();
+        Host.Run(0.5f);
+        locked.Emerge();
+        Host.Run(1.05f);
+        Assert.True(bars.enabled);
     }
 
     [Fact]
