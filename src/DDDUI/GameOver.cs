@@ -23,6 +23,7 @@ namespace DDDUI
         Dictionary<AudioSource, float> originalPitch;
         float slowMultiplier;
         float slowTime;
+        int slowMotions;
         public float fadeTime = 2f;
 
         void Start()
@@ -83,10 +84,14 @@ namespace DDDUI
         IEnumerator SlowMotion()
         {
             Time.timeScale = slowMultiplier;
-            SlowSounds();
+            // Overlapping slow motions slow the sounds once and restore them when the last ends.
+            if (slowMotions++ == 0)
+                SlowSounds();
             // WaitForSeconds uses scaled time, so at 0.2 the 0.4 s wait lasts about 2 real
             // seconds.
             yield return new WaitForSeconds(slowTime);
+            if (--slowMotions > 0)
+                yield break;
             Time.timeScale = 1;
             RestoreSounds();
         }

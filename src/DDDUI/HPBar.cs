@@ -63,9 +63,9 @@ namespace DDDUI
                 SelfDestroy();
             }
 
-            // A ratio below zero is clamped to zero; maxHP of zero was already sent to SelfDestroy
-            // above.
-            bar.localScale = new Vector3(Mathf.Max(0, stat.currentHP / stat.currentStats.maxHP), 1, 1);
+            // A ratio below zero is clamped to zero; maxHP of zero, which a kept bar can reach here,
+            // shows an empty bar.
+            bar.localScale = new Vector3(stat.currentStats.maxHP == 0 ? 0 : Mathf.Max(0, stat.currentHP / stat.currentStats.maxHP), 1, 1);
 
             if (followTarget)
                 GetComponent<RectTransform>().anchoredPosition = Camera.main.GetCanvasPosition(target.position);
