@@ -37,9 +37,9 @@ namespace DDDUI
             if (automatic)
             {
                 text = GetComponent<HyperText>();
-                int playerCount = ReInput.controllers.GetControllerCount(ControllerType.Joystick);
+                int joystickCount = ReInput.controllers.GetControllerCount(ControllerType.Joystick);
 
-                if (playerCount == 0)
+                if (joystickCount == 0)
                     text.Styles = keyboard;
                 else if (ReInput.controllers.GetControllerNames(ControllerType.Joystick)[0].Contains("PlayStation"))
                     text.Styles = playstation;
