@@ -12,7 +12,7 @@ public class ItemSpawner : MonoBehaviour {
     /// Shuffled "box" weapons plus weapons whose tag matches any player's skill. The LINQ is
     /// deferred, so the skill filter and the random order are fixed on the first MoveNext.
     /// </summary>
-    static System.Collections.Generic.IEnumerator<KeyValuePair<string, WeaponData>> GetWeaponQueue()
+    static IEnumerator<KeyValuePair<string, WeaponData>> GetWeaponQueue()
     {
         var box = from w in WeaponDB.dictionary where w.Value.tag == "box" select w;
         var rest = from w in WeaponDB.dictionary where w.Value.tag != "box" select w;
@@ -26,7 +26,7 @@ public class ItemSpawner : MonoBehaviour {
     /// <summary>
     /// Keyed by floor number so each floor starts a fresh shuffle.
     /// </summary>
-    static KeyValuePair<int, System.Collections.Generic.IEnumerator<KeyValuePair<string, WeaponData>>>? weaponQueue;
+    static KeyValuePair<int, IEnumerator<KeyValuePair<string, WeaponData>>>? weaponQueue;
     public static string GetRandomWeaponName()
     {
         var floorNum = FloorManager.instance.FloorNum;
@@ -44,7 +44,7 @@ public class ItemSpawner : MonoBehaviour {
     /// Shuffled "box" accessories plus "locked" ones unlocked by a matching medal skill. Key "x"
     /// needs skill "x_medal".
     /// </summary>
-    static System.Collections.Generic.IEnumerator<KeyValuePair<string, AccessoryData>> GetAccessoryQueue()
+    static IEnumerator<KeyValuePair<string, AccessoryData>> GetAccessoryQueue()
     {
         var box = from w in AccessoryDB.dictionary where w.Value.tag == "box" select w;
         var locked = from w in AccessoryDB.dictionary where w.Value.tag == "locked" select w;
@@ -55,7 +55,7 @@ public class ItemSpawner : MonoBehaviour {
         return sorted.GetEnumerator();
     }
 
-    static KeyValuePair<int, System.Collections.Generic.IEnumerator<KeyValuePair<string, AccessoryData>>>? accessoryQueue;
+    static KeyValuePair<int, IEnumerator<KeyValuePair<string, AccessoryData>>>? accessoryQueue;
     public static string GetRandomAccessoryName()
     {
         var floorNum = FloorManager.instance.FloorNum;

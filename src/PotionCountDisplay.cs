@@ -81,11 +81,11 @@ public class PotionCountDisplay : MonoBehaviour
         {
             if (i < newCount)
             {
-                potions[i].GetComponent<Image>().color = Color.white;
+                potions[i].color = Color.white;
             }
             else
             {
-                potions[i].GetComponent<Image>().color = Color.black;
+                potions[i].color = Color.black;
             }
         }
     }

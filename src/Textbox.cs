@@ -74,9 +74,7 @@ public class Textbox : MonoBehaviour
                 yield break;
             }
             // i counts shown characters: for "Hello" and i = 2, Remove keeps "He".
-            var removeCount = stringToShow.Length - i;
-
-            text.text = stringToShow.Remove(i, removeCount);
+            text.text = stringToShow.Remove(i, stringToShow.Length - i);
             yield return new WaitForSeconds(charDelay);
         }
         source.Stop();

@@ -64,7 +64,7 @@ namespace DDDUI
         {
             // Pitches are saved per source so RestoreSounds can put them back; sources destroyed
             // during the slowdown are skipped there.
-            sources = FindObjectsOfType<AudioSource>().ToArray();
+            sources = FindObjectsOfType<AudioSource>();
             originalPitch = sources.ToDictionary(s => s, s => s.pitch);
             foreach (var source in sources)
                 source.pitch *= 0.3f;

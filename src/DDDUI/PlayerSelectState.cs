@@ -143,7 +143,6 @@ namespace DDDUI
             player = _player;
             listComponent = list;
 
-            Rewired.Player input = player.control;
             text.SetDeviceType(player.control);
             // Tells the parent list this player is ready. Smash in Update undoes this.
             GetComponentInParent<PlayerList>().SetReady(player);
