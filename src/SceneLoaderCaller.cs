@@ -7,11 +7,6 @@ using UnityEngine.SceneManagement;
 public class SceneLoaderCaller : MonoBehaviour
 {
 
-    public SceneLoaderCaller()
-    {
-
-    }
-
     public void LoadScene(int sceneNumber)
     {
         SceneLoader.LoadScene(sceneNumber);

@@ -11,11 +11,6 @@ public class TextWithLanguages : MonoBehaviour
 
     Text text;
 
-    public TextWithLanguages()
-    {
-
-    }
-
     private void Awake()
     {
         if(GetComponent<Text>() != null)
